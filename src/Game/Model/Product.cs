@@ -237,6 +237,7 @@ namespace Game.Model
             itemsCount = designs.Sum(d => (int)d.items);
             maxItemsCount = designs.Sum(d => d.items > 0 ? d.maxItems : 0);
             currentDesign = CurrentDesign;
+            UpdateCurrentCoinRevenue();
         }
 
         private IntX GetCoins()

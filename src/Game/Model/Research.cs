@@ -12,7 +12,7 @@ namespace Game.Model
     /// </summary>
     public enum ResearchType
     {
-        Revenue, RevenueGlobal, Speed, SpeedGlobal, Fans, FansGlobal
+        Revenue, RevenueGlobal, Speed, SpeedGlobal, Fans, FansGlobal, AdRevenue, GeneralTime, SaleTime, SaleRevenue
     }
 
     /// <summary>

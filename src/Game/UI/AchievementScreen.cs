@@ -1,4 +1,3 @@
-using ZenroVex.UI;
 
 using Model = Game.Model;
 using System.Collections.Generic;

@@ -1,4 +1,5 @@
 using DG.Tweening;
+using Game.Model;
 using IntXLib;
 using System;
 using System.Collections;

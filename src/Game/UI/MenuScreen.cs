@@ -2,7 +2,6 @@ namespace Game.UI
 {
     using System.Linq;
     using ZenroVex;
-    using Game.Controllers;
     using Game.Model;
     using UnityEngine;
     using UnityEngine.UI;
@@ -11,7 +10,7 @@ namespace Game.UI
     /// Main menu that moves its items between landscape and portrait placeholders and shows badges
     /// for things the player can act on.
     /// </summary>
-    public class MenuScreen : Screen
+    public class MenuScreen : Game.Screen
     {
         [SerializeField]
         private Transform[] landscapePlaceholders;

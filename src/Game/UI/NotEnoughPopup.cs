@@ -1,7 +1,6 @@
 namespace Game.UI
 {
     using System.Collections.Generic;
-    using Controllers;
     using Game.Model;
     using UnityEngine;
     using UnityEngine.UI;
@@ -10,7 +9,7 @@ namespace Game.UI
     /// Popup offering credit packs when the player lacks funds, plus a single "just enough"
     /// purchase button.
     /// </summary>
-    public class NotEnoughPopup : Screen
+    public class NotEnoughPopup : Game.Screen
     {
         [SerializeField]
         private Button justEnoughButton;

@@ -1,6 +1,5 @@
 namespace Game.UI
 {
-    using Controllers;
     using DG.Tweening;
     using UnityEngine;
     using UnityEngine.UI;
@@ -9,7 +8,7 @@ namespace Game.UI
     /// Notification that slides in from hidePosition to showPosition and slides back out after
     /// showDuration seconds.
     /// </summary>
-    public class NotificationPopup : Screen
+    public class NotificationPopup : Game.Screen
     {
         [SerializeField]
         private RectTransform notification;

@@ -3,8 +3,6 @@ namespace Game.UI
     using System.Collections;
     using UnityEngine;
     using UnityEngine.UI;
-    using Controllers;
-    using Objects;
     
     /// <summary>
     /// Decorative emitter that spawns a random sprite at its own position every spawnPeriod

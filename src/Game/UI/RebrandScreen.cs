@@ -1,7 +1,6 @@
 namespace Game.UI
 {
     using System.Collections.Generic;
-    using Controllers;
     using Game.Model;
     using ZenroVex;
     using UnityEngine;
@@ -9,7 +8,7 @@ namespace Game.UI
     /// <summary>
     /// Rebrand screen with one view per store, moved between orientation placeholders.
     /// </summary>
-    public class RebrandScreen : Screen
+    public class RebrandScreen : Game.Screen
     {
         [SerializeField]
         private RebrandView rebrandPrefab;

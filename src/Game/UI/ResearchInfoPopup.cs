@@ -9,7 +9,7 @@ namespace Game.UI
     /// Detail popup for one research, with buttons to unlock it with coins, with credits instantly,
     /// or by watching ads to cut time while it is in progress.
     /// </summary>
-    public class ResearchInfoPopup : Screen
+    public class ResearchInfoPopup : Game.Screen
     {
         [SerializeField]
         private Image icon;

@@ -20,7 +20,7 @@ namespace Game.Model.Bindings {
 		/// The span is cast to long and scaled by a float in [0,1], so spans beyond long range fail
 		/// and precision is lost; the clamps keep float rounding inside min and max.
 		/// </summary>
-		protected IntX Random() {
+		public IntX Random() {
             var result = min + (IntX)(long)((long)(max - min) * UnityEngine.Random.value);
 			if (result < min)
 				return min;
