@@ -18,7 +18,7 @@ namespace Game.Tests
     {
         static TestGame()
         {
-            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(Path.GetTempPath(), "game-tests-playerprefs.txt"));
+            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", Path.Combine(AppContext.BaseDirectory, "test-playerprefs.txt"));
         }
 
         /// <summary>Ends any running game and forgets every saved value.</summary>

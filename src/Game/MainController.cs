@@ -180,8 +180,7 @@ namespace Game
         private void ShowNotEnoughCredits(IntX price)
         {
             IntX missing = price - gdd.Credits;
-            CreditPack justEnough = gdd.creditPacks.OrderBy(p => p.credits, Comparer<IntX>.Create((a, b) => a < b ? -1 : a > b ? 1 : 0))
-                .FirstOrDefault(p => p.credits >= missing) ?? gdd.creditPacks.Last();
+            CreditPack justEnough = gdd.creditPacks.Where(p => p.credits >= missing).OrderBy(p => (long)p.credits).FirstOrDefault() ?? gdd.creditPacks.Last();
             Navigation.notEnoughPopup.SetData(gdd.creditPacks, Purchaser.Instance.Purchase);
             Navigation.notEnoughPopup.SetData(justEnough, Purchaser.Instance.Purchase);
             Navigation.Show(Navigation.notEnoughPopup);
