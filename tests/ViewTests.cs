@@ -55,6 +55,33 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EveryScreenFillsItsViewsWithoutError()
+        {
+            TestGame.Reset();
+            PlayerPrefs.SetInt("LastDailyReward", Timestamp.ToDayStamp(DateTime.Now) - 1);
+            MainController main = TestGame.Start();
+            NavigationController navigation = TestGame.Navigation;
+            System.Collections.Generic.List<string> errors = new System.Collections.Generic.List<string>();
+            Application.logMessageReceived += (message, trace, type) => { if (type == LogType.Error || type == LogType.Exception) errors.Add(message); };
+            Game.Model.Product product = main.gdd.ActiveStore.products[0];
+            foreach (Action open in new Action[] {
+                () => navigation.Show(navigation.menuScreen), () => navigation.Show(navigation.storeScreen),
+                () => navigation.Show(navigation.expansionScreen), () => navigation.Show(navigation.geniusScreen),
+                () => navigation.Show(navigation.upgradeScreen), () => navigation.Show(navigation.boostScreen),
+                () => navigation.Show(navigation.rebrandScreen), () => navigation.Show(navigation.researchScreen),
+                () => navigation.Show(navigation.achievementScreen), () => main.ChooseDesign(product),
+                () => main.HireGenius(product), () => main.ShowUpgradeInfo(product),
+                () => main.ChooseResearch(main.gdd.researches[0]), () => main.UnlockStoreFaster(main.gdd.stores[1]),
+                () => main.Rebrand(main.gdd.ActiveStore), () => main.PurchaseBoostPack(main.gdd.boostPacks[1]) })
+            {
+                open();
+                TestGame.Frames(0.3f);
+            }
+            Assert.True(navigation.dailyRewardScreen.gameObject.activeSelf);
+            Assert.Empty(errors);
+        }
+
+        [Fact]
         public void SpinnerTurnsOneSectionPerTick()
         {
             TestGame.Reset();
