@@ -1,3 +1,4 @@
+// Stand-in for Google Mobile Ads' AdFailedToLoadEventArgs: the ads library's own type, kept as the project had it.
 using System;
 
 namespace GoogleMobileAds.Api
