@@ -43,8 +43,6 @@ namespace UnityEngine
         internal bool awoken, enabledCalled, started;
 
         public Coroutine StartCoroutine(IEnumerator routine) => Scene.StartCoroutine(this, routine);
-
-        public void StopAllCoroutines() => Scene.StopCoroutines(this);
     }
 
     public class YieldInstruction { }

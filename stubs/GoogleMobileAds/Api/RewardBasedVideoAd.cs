@@ -4,7 +4,7 @@ using System;
 namespace GoogleMobileAds.Api
 {
     /// <summary>
-    /// LoadAd loads at once (OnAdLoaded). Show on a loaded ad consumes it and raises OnAdRewarded
+    /// LoadAd loads at once. Show on a loaded ad consumes it and raises OnAdRewarded
     /// and then OnAdClosed; Show without a loaded ad raises OnAdFailedToLoad. Events are raised
     /// synchronously with the ad as sender.
     /// </summary>
@@ -23,8 +23,6 @@ namespace GoogleMobileAds.Api
             get { return instance; }
         }
 
-        public event EventHandler<EventArgs> OnAdLoaded;
-
         public event EventHandler<AdFailedToLoadEventArgs> OnAdFailedToLoad;
 
         public event EventHandler<Reward> OnAdRewarded;
@@ -34,7 +32,6 @@ namespace GoogleMobileAds.Api
         public void LoadAd(AdRequest request, string adUnitId)
         {
             loaded = true;
-            OnAdLoaded?.Invoke(this, EventArgs.Empty);
         }
 
         public bool IsLoaded()

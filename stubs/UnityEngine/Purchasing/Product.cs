@@ -8,12 +8,9 @@ namespace UnityEngine.Purchasing
         public ProductDefinition(string id, ProductType type)
         {
             this.id = id;
-            this.type = type;
         }
 
         public string id { get; }
-
-        public ProductType type { get; }
     }
 
     /// <summary>
@@ -34,8 +31,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; }
 
         public ProductMetadata metadata { get; } = new ProductMetadata();
-
-        public bool availableToPurchase { get; } = true;
     }
 
     public class ProductCollection
@@ -45,11 +40,6 @@ namespace UnityEngine.Purchasing
         internal ProductCollection(Product[] products)
         {
             this.products = products;
-        }
-
-        public Product[] all
-        {
-            get { return products; }
         }
 
         /// <summary>
