@@ -19,19 +19,12 @@ namespace Game.Tests
 
         private static void Items(int design, int items) => PlayerPrefs.SetInt("Product[Cupcakes].Design[" + design + "].Items", items);
 
-        private static Data Begin()
-        {
-            Data gdd = TestGame.Start().gdd;
-            TestGame.Frames(0.1f);
-            return gdd;
-        }
-
         [Fact]
         public void ATapPaysOnceAfterItsTapTime()
         {
             TestGame.Reset();
             Items(0, 1);
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
 
             Row(0).Tap();
             TestGame.Frames(1f);
@@ -49,7 +42,7 @@ namespace Game.Tests
         {
             TestGame.Reset();
             PlayerPrefs.SetString("Coins", "50");
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Product cupcakes = gdd.ActiveStore.products[0];
 
             Row(0).ChooseDesign();
@@ -76,7 +69,7 @@ namespace Game.Tests
             TestGame.Reset();
             PlayerPrefs.SetString("Coins", "10");
             Items(0, 1);
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Product cupcakes = gdd.ActiveStore.products[0];
 
             Row(0).ChooseDesign();
@@ -91,7 +84,7 @@ namespace Game.Tests
             PlayerPrefs.SetString("Credits", "2");
             Items(0, 10);
             Items(1, 10);
-            gdd = Begin();
+            gdd = TestGame.Begin();
             Row(0).ChooseDesign();
             Nav.chooseDesignPopup.OnPurchase();
             Assert.Equal(20, gdd.ActiveStore.products[0].ItemsCount);
@@ -146,7 +139,7 @@ namespace Game.Tests
         public void QuitSavesTheGameAndTheNextStartContinuesIt()
         {
             TestGame.Reset();
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Row(0).ChooseDesign();
             Nav.chooseDesignPopup.OnPurchase();
             Nav.designCustomizationPopup.OnFinish();
@@ -156,7 +149,7 @@ namespace Game.Tests
 
             EngineLoop.Quit();
             Assert.True(PlayerPrefs.GetInt("LastCloseGameTime") > 0);
-            gdd = Begin();
+            gdd = TestGame.Begin();
             Assert.Equal(10, (int)gdd.Coins);
             Assert.Equal(1, gdd.ActiveStore.products[0].ItemsCount);
             Assert.Equal("10", Child<Text>(Nav.mainScreen, "coins").text);
@@ -169,7 +162,7 @@ namespace Game.Tests
             TestGame.Reset();
             PlayerPrefs.SetInt("Research[Fast Checkout].Active", 1);
             PlayerPrefs.SetFloat("Research[Fast Checkout].RemainingTime", 0.5f);
-            Begin();
+            TestGame.Begin();
             TestGame.Frames(0.5f);
 
             Assert.Equal("Research Fast Checkout is complete!", Child<Text>(Nav.notificationPopup, "message").text);
@@ -182,7 +175,7 @@ namespace Game.Tests
         public void FollowUsTurnsTheMenuBadgeOff()
         {
             TestGame.Reset();
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Nav.Show(Nav.menuScreen);
             TestGame.Frames(0.1f);
             GameObject badge = Nav.menuScreen.transform.Find("followUsReward").gameObject;

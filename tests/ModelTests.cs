@@ -18,6 +18,15 @@ namespace Game.Tests
             return TestGame.Start().gdd;
         }
 
+        /// <summary>The first product with its first design bought, and its genius hired if asked.</summary>
+        private static Product SellCupcakes(Data gdd, bool genius)
+        {
+            Product cupcakes = gdd.ActiveStore.products[0];
+            gdd.Purchase(cupcakes.designs[0]);
+            if (genius) gdd.HireGenius(cupcakes);
+            return cupcakes;
+        }
+
         [Fact]
         public void ImportReadsEveryWorksheetOfTheDataFolder()
         {
@@ -50,9 +59,7 @@ namespace Game.Tests
         {
             TestGame.Reset();
             Data gdd = Start("1000000");
-            Product cupcakes = gdd.ActiveStore.products[0];
-            gdd.Purchase(cupcakes.designs[0]);
-            gdd.HireGenius(cupcakes);
+            Product cupcakes = SellCupcakes(gdd, true);
             IntX coins = gdd.Coins;
 
             // 5 s of 2 s sales: one at once, two more, 1 s left on the next.
@@ -81,8 +88,7 @@ namespace Game.Tests
         {
             TestGame.Reset();
             Data gdd = Start();
-            Product cupcakes = gdd.ActiveStore.products[0];
-            gdd.Purchase(cupcakes.designs[0]);
+            Product cupcakes = SellCupcakes(gdd, false);
             Boost boost = gdd.boosts[0];
             gdd.ActivateBoost(boost);
             Assert.Equal(1, (int)boost.count);
@@ -106,8 +112,7 @@ namespace Game.Tests
         {
             TestGame.Reset();
             Data gdd = Start("2000000");
-            Product cupcakes = gdd.ActiveStore.products[0];
-            gdd.Purchase(cupcakes.designs[0]);
+            Product cupcakes = SellCupcakes(gdd, false);
             IntX coins = gdd.Coins;
 
             gdd.PurchaseInstantly(gdd.researches[2], 0); // SaleRevenue 15%
@@ -138,9 +143,7 @@ namespace Game.Tests
         {
             TestGame.Reset();
             Data gdd = Start("2000000");
-            Product cupcakes = gdd.ActiveStore.products[0];
-            gdd.Purchase(cupcakes.designs[0]);
-            gdd.HireGenius(cupcakes);
+            Product cupcakes = SellCupcakes(gdd, true);
             var done = new List<string>();
             gdd.onResearchCompleted = r => done.Add(r.name);
             gdd.onStoreUnlocked = s => done.Add(s.name);
@@ -190,9 +193,7 @@ namespace Game.Tests
         {
             TestGame.Reset();
             Data gdd = Start("1000000");
-            Product cupcakes = gdd.ActiveStore.products[0];
-            gdd.Purchase(cupcakes.designs[0]);
-            gdd.HireGenius(cupcakes);
+            Product cupcakes = SellCupcakes(gdd, true);
             IntX coins = gdd.Coins;
             gdd.RegisterCurrentTime(1000);
 

@@ -26,18 +26,11 @@ namespace Game.Tests
             return found;
         }
 
-        private static Data Begin()
-        {
-            Data gdd = TestGame.Start().gdd;
-            TestGame.Frames(0.1f);
-            return gdd;
-        }
-
         [Fact]
         public void TheStoreScreenGetsThePacksAndARefusedPurchaseChangesNothing()
         {
             TestGame.Reset();
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Transform store = Nav.storeScreen.transform;
             Assert.Equal(gdd.creditPacks.Count, Views<CreditPackView>(store).Count);
             Assert.Equal(gdd.boostPacks.Count, Views<BoostPackView>(store).Count);
@@ -54,7 +47,7 @@ namespace Game.Tests
         public void PaidPurchasesDeliverThePacksAndRemoveAds()
         {
             TestGame.Reset();
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Transform store = Nav.storeScreen.transform;
             PlayerPrefsInt doubles = gdd.boosts[0].count, triples = gdd.boosts[1].count;
 
@@ -90,7 +83,7 @@ namespace Game.Tests
             TestGame.Reset();
             PlayerPrefs.SetInt("Research[Fast Checkout].Active", 1);
             PlayerPrefs.SetFloat("Research[Fast Checkout].RemainingTime", 1000);
-            Data gdd = Begin();
+            Data gdd = TestGame.Begin();
             Research research = gdd.researches[0];
             int shown = 0;
             System.EventHandler<Reward> count = (sender, reward) => shown++;

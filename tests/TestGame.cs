@@ -54,6 +54,14 @@ namespace Game.Tests
             return MainController.Instance;
         }
 
+        /// <summary>Starts the game and runs a tenth of a second, so every screen has been refreshed.</summary>
+        public static Data Begin()
+        {
+            Data gdd = Start().gdd;
+            Frames(0.1f);
+            return gdd;
+        }
+
         public static NavigationController Navigation => NavigationController.Instance;
 
         public static void Frames(float seconds, float step = 0.1f)
