@@ -55,6 +55,35 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void OrientationPlacesTheMenuItemsAndWaitsForTheRebrandViews()
+        {
+            TestGame.Reset();
+            TestGame.Start();
+            MenuScreen menu = TestGame.Navigation.menuScreen;
+            TestGame.Navigation.Show(menu);
+            EngineLoop.RunFrame(0.02f);
+            Assert.Same(Get<Transform[]>(menu, "portraitPlaceholders")[0], Get<Transform[]>(menu, "menuItems")[0].parent);
+
+            int errors = 0;
+            Application.LogCallback count = (message, trace, type) => { if (type == LogType.Exception) errors++; };
+            Application.logMessageReceived += count;
+            try
+            {
+                UnityEngine.Screen.width = 1920;
+                UnityEngine.Screen.height = 1080;
+                new GameObject("rebrand").AddComponent<RebrandScreen>();
+                EngineLoop.RunFrame(0.02f);
+                Assert.Equal(0, errors);
+            }
+            finally
+            {
+                Application.logMessageReceived -= count;
+                UnityEngine.Screen.width = 1080;
+                UnityEngine.Screen.height = 1920;
+            }
+        }
+
+        [Fact]
         public void InstantiateCopiesTheProductTemplateWithReferencesIntoTheCopy()
         {
             TestGame.Reset();

@@ -255,6 +255,7 @@ namespace Game.Tests
             Assert.True(gdd.achievements[0].Unlocked);
 
             AchievementView fortune = View<AchievementView>(TestGame.Navigation.achievementScreen, "achievements", 0);
+            Assert.Equal("1.00K coins, 1 - 2x boost 5m 0s", Text(fortune, "rewards"));
             Assert.True(Shown(fortune, "claimIcon"));
             fortune.Claim();
             fortune.Claim();

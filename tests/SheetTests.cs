@@ -1,6 +1,8 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using Game.Model;
 using Game.Model.Bindings;
 using Google.GData.Spreadsheets;
 using IntXLib;
@@ -55,6 +57,27 @@ namespace Game.Tests
             Assert.Equal(new IntX[] { 5, 25, 5000, 5000, 0, 0 }, new[] { range.min, range.max, single.min, single.max, none.min, none.max });
             Assert.Equal((IntX)0, row.ParseIntX("bad"));
             Assert.Equal(0f, row.ParseTime("soon"));
+        }
+
+        [Fact]
+        public void DecimalsReadTheSameWhenTheDeviceWritesADecimalComma()
+        {
+            TestGame.Reset();
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Row row = Load("name,value,pct,time\nX,1.5,12.5%,1.5m\n").Single();
+
+                Assert.Equal(0.125f, row.ParsePercents("pct"));
+                Assert.Equal(90f, row.ParseTime("time"));
+                Assert.Equal(1.5f, new Constant(row).floatValue);
+                Assert.Equal(1.5f, TestGame.LoadData().rebrandRevenueMultiplier);
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]

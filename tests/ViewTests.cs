@@ -16,6 +16,7 @@ namespace Game.Tests
             TestGame.Reset();
             TestGame.Start();
             Screen screen = TestGame.Navigation.upgradeScreen;
+            Set(screen, "animatedHiding", true);
             foreach (ScreenEffect effect in new[] { ScreenEffect.None, ScreenEffect.Linear, ScreenEffect.Bubble })
             {
                 Set(screen, "showEffect", effect);
@@ -28,6 +29,7 @@ namespace Game.Tests
                 EngineLoop.RunFrame(0.25f);
                 Assert.Equal(Vector3.one, screen.transform.localScale);
                 screen.Hide();
+                Assert.False(screen.gameObject.activeSelf);
             }
         }
 
@@ -126,7 +128,7 @@ namespace Game.Tests
         }
 
         [Fact]
-        public void TextSwitcherAppliesTheTextRecordedForTheOrientation()
+        public void SwitchersApplyTheValuesRecordedForTheOrientation()
         {
             TestGame.Reset();
             int width = UnityEngine.Screen.width, height = UnityEngine.Screen.height;
@@ -137,24 +139,33 @@ namespace Game.Tests
                 Text text = new GameObject("label").AddComponent<Text>();
                 text.text = "tall";
                 text.gameObject.AddComponent<TextSwitcher>();
+                GridLayoutGroup grid = new GameObject("grid").AddComponent<GridLayoutGroup>();
+                HorizontalLayoutGroup row = new GameObject("row").AddComponent<HorizontalLayoutGroup>();
+                grid.padding.left = row.padding.left = 10;
+                grid.gameObject.AddComponent<GridLayoutGroupSwitcher>();
+                row.gameObject.AddComponent<HorizontalLayoutGroupSwitcher>();
                 Turn(1920, 1080);
                 text.text = "wide";
+                grid.padding.left = row.padding.left = 20;
                 EngineLoop.RunFrame(0.1f);
 
                 Application.isPlaying = true;
                 Turn(1080, 1920);
                 EngineLoop.RunFrame(0.1f);
                 Assert.Equal("tall", text.text);
+                Assert.Equal(new[] { 10, 10 }, new[] { grid.padding.left, row.padding.left });
                 Turn(1920, 1080);
                 EngineLoop.RunFrame(0.1f);
                 Assert.Equal("wide", text.text);
                 text.text = "typed";
+                grid.padding.left = row.padding.left = 30;
                 EngineLoop.RunFrame(0.1f);
                 Turn(1080, 1920);
                 EngineLoop.RunFrame(0.1f);
                 Turn(1920, 1080);
                 EngineLoop.RunFrame(0.1f);
                 Assert.Equal("wide", text.text);
+                Assert.Equal(new[] { 20, 20 }, new[] { grid.padding.left, row.padding.left });
             }
             finally
             {

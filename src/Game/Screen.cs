@@ -64,13 +64,13 @@ namespace Game {
         }
 
         private IEnumerator Hiding() {
-            // Only RightTab animates out; for every other effect with animatedHiding set, the
-            // coroutine ends without deactivating.
+            // Only RightTab animates out; every other effect deactivates at once.
             switch(showEffect) {
                 case ScreenEffect.None:
                 case ScreenEffect.Bubble:
                 case ScreenEffect.Linear:
                 case ScreenEffect.Tab:
+                    gameObject.SetActive(false);
                 break;
                 case ScreenEffect.RightTab:
                     GetComponent<RectTransform>().DOAnchorPosX(NavigationController.Instance.ScreenSize.x, transitionDuration).SetEase(Ease.Linear);

@@ -124,7 +124,7 @@ namespace ZenroVex
 
         public GridLayoutGroupState(string name) : base(name) {}
 
-        public RectOffset Padding { get { return padding; } set { padding = value; } }
+        public RectOffset Padding { get { return new RectOffset(padding.left, padding.right, padding.top, padding.bottom); } set { padding = new RectOffset(value.left, value.right, value.top, value.bottom); } }
         public Vector2 CellSize { get { return cellSize; } set { cellSize = value; } }
         public Vector2 Spacing { get { return spacing; } set { spacing = value; } }
         public GridLayoutGroup.Corner StartCorner { get { return startCorner; } set { startCorner = value; } }

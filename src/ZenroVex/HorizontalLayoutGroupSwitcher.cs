@@ -114,7 +114,7 @@ namespace ZenroVex {
         private bool childForceExpandHeight = true;
 
         public LayoutGroupState(string name) : base(name) {}
-        public RectOffset Padding { get { return padding; } set { padding = value; } }
+        public RectOffset Padding { get { return new RectOffset(padding.left, padding.right, padding.top, padding.bottom); } set { padding = new RectOffset(value.left, value.right, value.top, value.bottom); } }
         public float Spacing { get { return spacing; } set { spacing = value; } }
         public TextAnchor ChildAlignment { get { return childAlignment; } set { childAlignment = value; } }
         public bool ChildControlWidth { get { return childControlWidth; } set { childControlWidth = value; } }

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using Game.Model.Bindings;
 using IntXLib;
 using ZenroVex.Gdd;
@@ -17,7 +18,7 @@ namespace Game.Model {
 			// Failed parses leave 0, so "1.5" gives intValue 0 and floatValue 1.5, and text gives
 			// zero for both.
 			int.TryParse(stringValue, out intValue);
-			float.TryParse(stringValue, out floatValue);
+			float.TryParse(stringValue, NumberStyles.Float, CultureInfo.InvariantCulture, out floatValue);
 		}
 	}
 }

@@ -3,6 +3,7 @@ using UnityEngine;
 using System.Collections.Generic;
 using ZenroVex.Gdd;
 using System;
+using System.Globalization;
 using IntXLib;
 using System.Linq;
 using System.Linq.Expressions;
@@ -343,8 +344,7 @@ namespace Game.Model
 
         public IntX GetProductMultiplier(Store store, Product product)
         {
-            // Uses an offset of 10000 per million, whereas Step and GetDailyRewardCoins use 5000.
-            return (product.currentGeniusRevenueMultiplierPerMillion + 10000) * productRevenueMultiplier * BoostsRate * store.rebrandRate * 0.000001f;
+            return (product.currentGeniusRevenueMultiplierPerMillion + 5000) * productRevenueMultiplier * BoostsRate * store.rebrandRate * 0.000001f;
         }
 
         public void Purchase(IPurchaseItem item)
@@ -543,11 +543,11 @@ namespace Game.Model
             {
                 constants.Add(new Constant(row));
             }
-            adsReducingTime = float.Parse(constants.Find(c => c.name == "AdsReducingTime").stringValue);
+            adsReducingTime = float.Parse(constants.Find(c => c.name == "AdsReducingTime").stringValue, CultureInfo.InvariantCulture);
             upgradedMark = IntX.Parse(constants.Find(c => c.name == "UpgradedMark").stringValue);
-            welcomeBackTimeout = float.Parse(constants.Find(c => c.name == "WelcomeBackTimeout").stringValue);
-            rebrandRevenueMultiplier = float.Parse(constants.Find(c => c.name == "ReBrandRevenueMultiplier").stringValue);
-            rebrandCostMultiplier = float.Parse(constants.Find(c => c.name == "ReBrandCostMultiplier").stringValue);
+            welcomeBackTimeout = float.Parse(constants.Find(c => c.name == "WelcomeBackTimeout").stringValue, CultureInfo.InvariantCulture);
+            rebrandRevenueMultiplier = float.Parse(constants.Find(c => c.name == "ReBrandRevenueMultiplier").stringValue, CultureInfo.InvariantCulture);
+            rebrandCostMultiplier = float.Parse(constants.Find(c => c.name == "ReBrandCostMultiplier").stringValue, CultureInfo.InvariantCulture);
             minDailyRewardCoins = IntX.Parse(constants.Find(c => c.name == "MinDailyRewardCoins").stringValue);
             IntX minDailyRewardCredits = IntX.Parse(constants.Find(c => c.name == "MinDailyRewardCredits").stringValue);
             IntX maxDailyRewardCredits = IntX.Parse(constants.Find(c => c.name == "MaxDailyRewardCredits").stringValue);

@@ -22,19 +22,17 @@ namespace Game.UI {
         private Action onClaim;
 
         [SerializeField] private string rewardCoinsFormat = "{0} coins";
-        [SerializeField] private string rewardBoostsFormat = ", {0} - {1}x boost {1} mins";
+        [SerializeField] private string rewardBoostsFormat = ", {0} - {1}x boost {2}";
 
         // --------------------
         // API
         // --------------------
         public AchievementView Init(Achievement model, Action onClaim) {
             title.text = model.name;
-            // Example: 1500 coins and one reward boost gives "1.5K coins, 2 - 3x boost 3 mins"
+            // Example: 1500 coins and one reward boost gives "1.50K coins, 2 - 3x boost 3m 0s"
             // style text per boost.
             string rewardText = string.Format(rewardCoinsFormat, TextConverter.GetShortNumber(model.rewardCoins));
             foreach (var b in model.rewardBoosts) {
-                // Format index {1} is used twice, so the boost rate appears where the time would
-                // be, and the third argument goes unused.
                 rewardText += string.Format(rewardBoostsFormat, b.count, b.boost.rate, TextConverter.GetShortTime(b.boost.time));
             }
             rewards.text = rewardText;

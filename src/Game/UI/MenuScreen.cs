@@ -48,7 +48,7 @@ namespace Game.UI
 
         public Transform researchesButtonTrtansform;
 
-        private bool isLandscape;
+        private bool? isLandscape;
 
         public void SetData(Data data)
         {
@@ -82,8 +82,8 @@ namespace Game.UI
         }
 
         /// <summary>
-        /// Runs every frame but only reparents when the orientation changed since the last pass,
-        /// unless forceTransport is set.
+        /// Runs every frame but only reparents on the first pass and when the orientation changed
+        /// since the last one, unless forceTransport is set.
         /// </summary>
         private void Layout(bool forceTransport = false)
         {

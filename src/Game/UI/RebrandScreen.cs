@@ -64,7 +64,7 @@ namespace Game.UI
 
         private void Layout(bool forceTransport = false)
         {
-            if (OrientationChangeHandler.IsLandscape == this.isLandscape && !forceTransport)
+            if (this.rebrands == null || OrientationChangeHandler.IsLandscape == this.isLandscape && !forceTransport)
             {
                 return;
             }

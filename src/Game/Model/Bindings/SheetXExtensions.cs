@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using IntXLib;
 using ZenroVex.Gdd;
 using UnityEngine;
@@ -227,7 +228,7 @@ namespace Game.Model.Bindings {
 		    
 			// The multiplier goes through its string form so very large powers still become a
 			// float, e.g. "50%" gives 50 * 1.
-			return float.Parse(sequence[0].Key) * float.Parse(sequence[0].Value.ToString());
+			return float.Parse(sequence[0].Key, CultureInfo.InvariantCulture) * float.Parse(sequence[0].Value.ToString());
 		}
 
 		public static IntX ParseIntX(this Row row, string column) {
@@ -298,7 +299,7 @@ namespace Game.Model.Bindings {
 			}
 
 			float value = 0;
-			float.TryParse(sequence[0].Key, out value);
+			float.TryParse(sequence[0].Key, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 		    
 			return value * float.Parse(sequence[0].Value.ToString());
 		}
