@@ -141,12 +141,12 @@ namespace ZenroVex
 				// If dpi reports zero, float division gives infinity here and the screen counts as
 				// a tablet. The exception is a zero-sized screen, where the result is NaN and the
 				// comparison is false.
-				float cmWidth = Screen.width / Screen.dpi;
-				float cmHeight = Screen.height / Screen.dpi;
-				float phisycalDiagonalSize = Mathf.Sqrt(cmWidth * cmWidth + cmHeight * cmHeight);
+				float widthInches = Screen.width / Screen.dpi;
+				float heightInches = Screen.height / Screen.dpi;
+				float physicalDiagonalSize = Mathf.Sqrt(widthInches * widthInches + heightInches * heightInches);
 
 				// A diagonal exactly equal to the threshold counts as a tablet.
-				return phisycalDiagonalSize >= DiagonalThreshold;
+				return physicalDiagonalSize >= DiagonalThreshold;
 			}
 		}
 

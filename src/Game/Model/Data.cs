@@ -174,9 +174,9 @@ namespace Game.Model
             {
                 // Compared before and after FansStep so the rebrand event fires only at the moment
                 // a store becomes eligible.
-                bool cr = store.CanRebrand;
+                bool couldRebrand = store.CanRebrand;
                 store.FansStep(stepTime);
-                if (store.CanRebrand && !cr)
+                if (store.CanRebrand && !couldRebrand)
                 {
                     canRebrand = true;
                 }

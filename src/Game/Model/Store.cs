@@ -68,8 +68,8 @@ namespace Game.Model
         {
             get
             {
-                var fansP = Mathf.Max(1, float.Parse(IntX.Divide(Fans * 100, FansRequiredToRebrand, DivideMode.Classic).ToString()) * 0.01f);
-                return rebrandMultiplier * (1 + Mathf.Sqrt((fansP - 1) * 0.2f));
+                var fansRatio = Mathf.Max(1, float.Parse(IntX.Divide(Fans * 100, FansRequiredToRebrand, DivideMode.Classic).ToString()) * 0.01f);
+                return rebrandMultiplier * (1 + Mathf.Sqrt((fansRatio - 1) * 0.2f));
             }
         }
 

@@ -28,11 +28,11 @@ namespace Game.UI
                 selectedStore = store;
                 if(genius != null)
                 {
-                    foreach (var product in genius)
+                    foreach (var view in genius)
                     {
                         // Destroyed views may already be null, as Unity sees them, after a scene
                         // teardown, so they are skipped.
-                        if(product!=null)Destroy(product.gameObject);
+                        if(view!=null)Destroy(view.gameObject);
                     }
                 }
                 

@@ -109,14 +109,14 @@ namespace Game.UI
                 return;
             }
             isLandscape = OrientationChangeHandler.IsLandscape;
-            for (int p = 0; p < products.Length; p++)
+            for (int s = 0; s < products.Length; s++)
             {
-                for (int t = 0; t < products[p].Length; t++)
+                for (int p = 0; p < products[s].Length; p++)
                 {
-                    RectTransform transform = (RectTransform)products[p][t].transform;
+                    RectTransform transform = (RectTransform)products[s][p].transform;
                     // The false argument keeps local layout values, so the view adopts its
                     // placeholder's frame.
-                    transform.SetParent(OrientationChangeHandler.IsLandscape ? landscapePlaceholders[t] : portraitPlaceholders[t], false);
+                    transform.SetParent(OrientationChangeHandler.IsLandscape ? landscapePlaceholders[p] : portraitPlaceholders[p], false);
                 }
             }
 

@@ -51,13 +51,13 @@ namespace Game.UI
 				rebrandCounter.text += "Twice";
 			else
 				rebrandCounter.text += model.rebranded + " times";
-			var coins = (IntX)0;
+			var fans = (IntX)0;
 			// A quotient of 1 or more means enough fans, so the fill clamps at full. Otherwise the
 			// remainder equals Fans, e.g. 40 of 100 fills 0.4. A zero requirement would divide by
 			// zero.
-			if (IntX.DivideModulo(model.Fans, model.FansRequiredToRebrand, out coins) >= 1)
-				coins = model.FansRequiredToRebrand;
-			progressBarFill.fillAmount = (long)coins / float.Parse(model.FansRequiredToRebrand.ToString());
+			if (IntX.DivideModulo(model.Fans, model.FansRequiredToRebrand, out fans) >= 1)
+				fans = model.FansRequiredToRebrand;
+			progressBarFill.fillAmount = (long)fans / float.Parse(model.FansRequiredToRebrand.ToString());
 			progressStatus.text = string.Format(progressBarText, model.Fans, model.FansRequiredToRebrand);
 			
 			this.onRebrand = onRebrand;

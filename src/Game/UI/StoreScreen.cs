@@ -36,7 +36,7 @@ namespace Game.UI {
         public void SetData(List<CreditPack> creditModels, List<BoostPack> boostModels, List<CarePack> careModels)
         {
             // Instantiate credits packs views
-            if (credits != null) foreach (var i in credits) if(i != null) Destroy(i.gameObject);
+            if (credits != null) foreach (var view in credits) if(view != null) Destroy(view.gameObject);
             // Previous views are destroyed and new arrays sized to the model lists, so counts may
             // change between calls.
             credits = new CreditPackView[creditModels.Count];
@@ -54,7 +54,7 @@ namespace Game.UI {
             }
             
             // Instantiate boost packs views
-            if (boosts != null) foreach (var i in boosts) if(i != null) Destroy(i.gameObject);
+            if (boosts != null) foreach (var view in boosts) if(view != null) Destroy(view.gameObject);
             boosts = new BoostPackView[boostModels.Count];
             for (int i = 0; i < boosts.Length; i++) {
                 var boost = boostModels[i];
@@ -74,7 +74,7 @@ namespace Game.UI {
             }
             
             // Instantiate care packs views
-            if (carePacks != null) foreach (var i in carePacks) if(i != null) Destroy(i.gameObject);
+            if (carePacks != null) foreach (var view in carePacks) if(view != null) Destroy(view.gameObject);
             carePacks = new CarePackView[careModels.Count];
             for (int i = 0; i < carePacks.Length; i++) {
                 var careModel = careModels[i];
