@@ -847,9 +847,7 @@ namespace ZenroVex
 		{
 			// States are only ever added. Those from an earlier set stay in the list, so switching
 			// back finds their data again.
-			Dictionary<string, string>.KeyCollection ids = OrientationChangeHandler.GetStatesSetIdWithNames(statesSet).Keys;
-
-			foreach (string id in ids)
+			foreach (string id in OrientationChangeHandler.GetStatesSetIdWithNames(statesSet).Keys)
 			{
 				if (!ContainsId(id))
 				{

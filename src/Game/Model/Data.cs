@@ -124,7 +124,7 @@ namespace Game.Model
                 // rotation.
                 if (inactive == false && i != currentStoreInt)
                 {
-                    multiplier = stores.Count();
+                    multiplier = stores.Count;
                     if (i != interleavedStore)
                     {
                         continue;
@@ -224,9 +224,9 @@ namespace Game.Model
             // Lets the purchase notification fire again after the player returns.
             canPurchaseStoreNotification = false;
 
-            if ((int)closeGameTime > 0 && currentTimeStamp > 0 && currentTimeStamp - (int)closeGameTime >= welcomeBackTimeout)
+            if (closeGameTime > 0 && currentTimeStamp > 0 && currentTimeStamp - closeGameTime >= welcomeBackTimeout)
             {
-                Step(currentTimeStamp - (int)closeGameTime, true);
+                Step(currentTimeStamp - closeGameTime, true);
 
                 if (stores.Any(s => s.CanPurchase))
                 {

@@ -51,7 +51,7 @@ namespace Game.Model
         public bool Pending => !active;
         public bool InProgress => active && remainingTime > 0f;
         public bool Unlocked => active && remainingTime == 0f;
-        public IntX Fans => (IntX)fansPerMillion.Value * 1e-6f;
+        public IntX Fans => fansPerMillion.Value * 1e-6f;
         /// <summary>
         /// The requirement grows geometrically with each relaunch. For example, 1000 fans with base
         /// 2 after 2 relaunches needs 4000.
@@ -99,7 +99,7 @@ namespace Game.Model
 
             // A free shop is forced active below even when it has an unlock time, so that time is
             // skipped.
-            active = new PlayerPrefsBool(string.Format("Store[{0}].Active", name), unlockTime == 0f && (IntX)coinsPrice == 0);
+            active = new PlayerPrefsBool(string.Format("Store[{0}].Active", name), unlockTime == 0f && coinsPrice == 0);
             remainingTime = new PlayerPrefsFloat(string.Format("Store[{0}].RemainingTime", name), unlockTime);
             rebranded = new PlayerPrefsInt(string.Format("Store[{0}].Rebranded", name), 0);
             rebrandRate = new PlayerPrefsFloat(string.Format("Store[{0}].RebrandRate", name), 1f);

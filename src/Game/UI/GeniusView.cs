@@ -45,8 +45,7 @@ namespace Game.UI
 				model.CanHireGenius ? NavigationController.Instance.productActiveColor : NavigationController.Instance.productDefaultColor
 				: NavigationController.Instance.productInactiveColor;
 
-			var b = hired.GetComponent<Button>();
-			b.interactable = model.ItemsCount > 0;
+			hired.GetComponent<Button>().interactable = model.ItemsCount > 0;
 			hired.GetComponent<Graphic>().color = model.ItemsCount > 0 ?
 				NavigationController.Instance.productActiveColor : NavigationController.Instance.productInactiveColor;
 			hired.GetComponentInChildren<Text>().text = model.ItemsCount > 0 ? "GENIUS" : string.Empty;

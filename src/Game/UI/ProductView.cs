@@ -145,10 +145,10 @@ namespace Game.UI
         {
             ((RectTransform) tapButton.transform).offsetMin = Vector2.zero;
             ((RectTransform) tapButton.transform).offsetMax = new Vector2(-20, 0);
-            ((RectTransform) addButtonPlaceholder.transform).offsetMin = Vector2.zero;
-            ((RectTransform) addButtonPlaceholder.transform).offsetMax = new Vector2(-20, 0);
-            ((RectTransform) iconPlaceholder.transform).offsetMin = new Vector2(0, 15);
-            ((RectTransform) iconPlaceholder.transform).offsetMax = Vector2.zero;
+            addButtonPlaceholder.offsetMin = Vector2.zero;
+            addButtonPlaceholder.offsetMax = new Vector2(-20, 0);
+            iconPlaceholder.offsetMin = new Vector2(0, 15);
+            iconPlaceholder.offsetMax = Vector2.zero;
         }
 
     }
